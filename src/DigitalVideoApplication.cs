@@ -445,6 +445,7 @@ namespace Agilent.SA.DigitalVideo
 
             m_currentMeasToCaptureBuffer = new ImmediateAction();
             this.DataDictionary.Add("Current Meas To Capture Buffer", m_currentMeasToCaptureBuffer);
+            m_currentMeasToCaptureBuffer.Executed += (sender, e) => this.DoCurrentMeasToCaptureBuffer();
             this._scpiExtender.SetImmediateActionCommand(m_currentMeasToCaptureBuffer, "[:SENSe]:FEED:DATA:STORe");
             this._scpiExtender.SetImmediateActionCommand(m_currentMeasToCaptureBuffer, "[:SENSe]:FEED:SOURce:STORe");
 
@@ -466,6 +467,7 @@ namespace Agilent.SA.DigitalVideo
 
             // Create immediate actions variables.
             m_preselectorCenter = new ImmediateAction();
+            m_preselectorCenter.Executed += (sender, e) => m_commonPreselCenter = new CommonPreselectorCenter(this);
             this.DataDictionary.Add("Preselector Center", m_preselectorCenter);
 
             if (Agilent.SA.Utils.IoUtils.PreselScpiAvailable)

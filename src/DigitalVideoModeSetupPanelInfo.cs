@@ -130,18 +130,18 @@ namespace Agilent.SA.DigitalVideo
             switch ((StateFactoryDigitalVideoModeSetup.enumRadioStd)m_dataRadioStd.Value)
             {
                 // Any unlisted standard value falls through to the DVBT readback.
-                case StateFactoryDigitalVideoModeSetup.enumRadioStd.DiviA:
+                case StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBT:
                 default:
                     m_RadioStd.Readback1 = "DVBT";
                     // Readback2 is cleared so an earlier version and mode line does not remain
                     // after leaving DVBT2.
                     m_RadioStd.Readback2 = null;
                     return;
-                case StateFactoryDigitalVideoModeSetup.enumRadioStd.DiviB:
+                case StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBH:
                     m_RadioStd.Readback1 = "DVBH";
                     m_RadioStd.Readback2 = null;
                     return;
-                case StateFactoryDigitalVideoModeSetup.enumRadioStd.DiviC:
+                case StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBT2:
                     // If Version is missing, the DVBT2 readbacks are not updated and keep whatever
                     // text they had.
                     if (m_dataT2Version != null)

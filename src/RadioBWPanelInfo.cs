@@ -135,7 +135,7 @@ namespace Agilent.SA.DigitalVideo
         void OnActiveContext(object sender, EventArgs e)
         {
             // Throws if "Radio Std" is missing, because Value is read without a null check.
-            if (_dataDictionary.SafeGet<IEnumParameter>("Radio Std").Value.Equals(StateFactoryDigitalVideoModeSetup.enumRadioStd.DiviC))
+            if (_dataDictionary.SafeGet<IEnumParameter>("Radio Std").Value.Equals(StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBT2))
             {
                 m_BW1_7.Enabled = true;
                 m_BW10.Enabled = true;

@@ -68,7 +68,7 @@ namespace Agilent.SA.DigitalVideo
 			
             m_dvbt.ButtonStyle = ImmediateActionStyle.FixedLabel;
             m_dvbt.LabelText1 = resMgr.GetString("DVBTLabelText1");
-            m_dvbt.ButtonData = StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBT_SingleFrame;
+            m_dvbt.ButtonData = StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBT;
             m_dvbt.Name = "DVB-T";
             m_dvbt.UserEnabled = true;
             m_dvbt.Position = 0;
@@ -78,7 +78,7 @@ namespace Agilent.SA.DigitalVideo
 			m_dvbh.LabelText1 = resMgr.GetString("DVBHLabelText1");
             m_dvbh.Name = "DVB-H";
 			m_dvbh.UserEnabled = true;
-            m_dvbh.ButtonData = StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBH_SingleFrame;
+            m_dvbh.ButtonData = StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBH;
 			m_dvbh.Position = 1;
 			m_dvbh.HelpContext = 31059;
 
@@ -86,7 +86,7 @@ namespace Agilent.SA.DigitalVideo
 			m_dvbt2.KeyState = SoftKeyStates.Normal;
 			m_dvbt2.LabelText1 = resMgr.GetString("DVBT2LabelText1");
 			m_dvbt2.UserEnabled = true;
-            m_dvbt2.ButtonData = StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBT2_SingleFrame;
+            m_dvbt2.ButtonData = StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBT2;
 			m_dvbt2.BranchContext = new SoftPanelActivationInfo(typeof(DVBT2PanelInfo));
 			m_dvbt2.Position = 2;
             m_dvbt2.HelpContext = 31060;
@@ -174,7 +174,7 @@ namespace Agilent.SA.DigitalVideo
             // place.
             switch ((StateFactoryDigitalVideoModeSetup.enumT2Version)m_T2Version.Value)
             {
-                case StateFactoryDigitalVideoModeSetup.enumT2Version.V1_1_1:
+                case StateFactoryDigitalVideoModeSetup.enumT2Version.V_1_1_1:
                     {
                         // Any transmission mode other than SISO is shown as MISO, e.g. version
                         // V1_2_1 with a non-SISO mode reads "[V1.2.1 MISO]".
@@ -188,7 +188,7 @@ namespace Agilent.SA.DigitalVideo
                         }
                         break;
                     }
-                case StateFactoryDigitalVideoModeSetup.enumT2Version.V1_2_1:
+                case StateFactoryDigitalVideoModeSetup.enumT2Version.V_1_2_1:
                     {
                         if (m_T2TransMode.Value.Equals(StateFactoryDigitalVideoModeSetup.enumT2TransMode.SISO))
                         {
@@ -200,7 +200,7 @@ namespace Agilent.SA.DigitalVideo
                         }                        
                         break;
                     }
-                case StateFactoryDigitalVideoModeSetup.enumT2Version.V1_3_1:
+                case StateFactoryDigitalVideoModeSetup.enumT2Version.V_1_3_1:
                     {
                         if (m_T2TransMode.Value.Equals(StateFactoryDigitalVideoModeSetup.enumT2TransMode.SISO))
                         {
@@ -228,19 +228,19 @@ namespace Agilent.SA.DigitalVideo
             // the key states unchanged.
             switch ((StateFactoryDigitalVideoModeSetup.enumRadioStd)m_RadioStd.Value)
             {
-                case StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBT_SingleFrame:
+                case StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBT:
                     m_dvbt.KeyState = SoftKeyStates.Selected;
                     m_dvbh.KeyState = SoftKeyStates.Normal;
                     m_dvbt2.KeyState = SoftKeyStates.Normal;
                     break;
 
-                case StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBH_SingleFrame:
+                case StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBH:
                     m_dvbt.KeyState = SoftKeyStates.Normal;
                     m_dvbh.KeyState = SoftKeyStates.Selected;
                     m_dvbt2.KeyState = SoftKeyStates.Normal;
                     break;
 
-                case StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBT2_SingleFrame:
+                case StateFactoryDigitalVideoModeSetup.enumRadioStd.DVBT2:
                     m_dvbt.KeyState = SoftKeyStates.Normal;
                     m_dvbh.KeyState = SoftKeyStates.Normal;
                     m_dvbt2.KeyState = SoftKeyStates.Selected;
