@@ -48,6 +48,7 @@ namespace Agilent.SA.DigitalVideo
 		protected override void InitializeComponent()
 		{
 			base.InitializeComponent();
+			RestoreModeDefaultsButton.Click = new EventHandler(OnRestoreModeDefaults_Button);
 			
 			// Set Help Topic ID
 			HelpContext = (int)AppHelpLocations.ModeSetup;

@@ -120,11 +120,15 @@ namespace Agilent.SA.Application
             return reply;
         }
 
-        /// <summary>The Mode Setup hard key: the mode's setup panel for the current measurement's data.</summary>
+        /// <summary>The Mode Setup hard key: the application assembly's setup panel, for the current measurement's data.</summary>
         public void ShowModeSetup()
         {
-            if (_modeSetup == null)
-                _modeSetup = new SoftPanelActivationInfo(_theApp.GetType().Assembly.GetTypes().First(t => t.IsSubclassOf(typeof(ModeSetupPanelBaseInfo))));
+            for (Type app = _theApp.GetType(); _modeSetup == null; app = app.BaseType)
+            {
+                Type panel = app.Assembly.GetTypes().FirstOrDefault(t => t.IsSubclassOf(typeof(ModeSetupPanelBaseInfo)));
+                if (panel != null)
+                    _modeSetup = new SoftPanelActivationInfo(panel);
+            }
             SoftKeys.ShowTop(_modeSetup.GetPanel(_theApp.CurrentMeasurement.DataDictionary));
         }
 
