@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using Agilent.SA.Serialize;
 
 namespace Agilent.SA.Serialize
@@ -59,12 +60,12 @@ namespace Agilent.SA.Serialize
             return Convert.ToString(_value, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Sets the value from text: enum members by name, booleans ON/OFF/1/0, numbers.</summary>
+        /// <summary>Sets the value from text: enum members by name (any case), booleans ON/OFF/1/0, numbers.</summary>
         internal void Parse(string text)
         {
             text = text.Trim().Trim('"', '\'');
             if (_value is Enum)
-                Value = Enum.Parse(_value.GetType(), text, true);
+                Value = Enum.Parse(_value.GetType(), Enum.GetNames(_value.GetType()).FirstOrDefault(n => n.Equals(text, StringComparison.OrdinalIgnoreCase)));
             else if (_value is bool)
             {
                 string t = text.ToUpperInvariant();
@@ -248,12 +249,7 @@ namespace Keysight.SA.Data
         public void Add(string key, object item)
         {
             _items[key] = item;
-            var parameter = item as DataParameter;
-            if (parameter != null && parameter.Key == null)
-                parameter.Key = key;
         }
-
-        internal IEnumerable<KeyValuePair<string, object>> Items => _items;
 
         /// <summary>Sets every parameter to its default, then raises Presetted.</summary>
         public void Preset()
