@@ -366,11 +366,8 @@ namespace Agilent.SA.Application
 
     public class DependencyResolver
     {
-        private readonly List<DependencyInfo> _infos = new List<DependencyInfo>();
-
         public void Add(DependencyInfo info)
         {
-            _infos.Add(info);
         }
 
         public void Init()

@@ -68,7 +68,6 @@ namespace Agilent.SA.Application
         private readonly Panel _viewArea = new Panel { Dock = DockStyle.Fill };
         private readonly Label _statusLine = new Label { Dock = DockStyle.Bottom, Height = 24 };
         private SoftPanelActivationInfo _modeSetup;
-        private MessageService _messages;
         private ScpiSession _scpi;
         private bool _stopped;
 
@@ -98,13 +97,13 @@ namespace Agilent.SA.Application
         /// <summary>Creates the application and runs the host's start sequence, then shows its view.</summary>
         protected void Start<T>(string name) where T : ApplicationBase, new()
         {
-            _messages = new MessageService(text => _statusLine.Text = text);
-            InstrumentServiceProvider.Register<IMessageService>(_messages);
+            var messages = new MessageService(text => _statusLine.Text = text);
+            InstrumentServiceProvider.Register<IMessageService>(messages);
             _theApp = new T();
             InstrumentServiceProvider.Register<IStateManager>(new StateManager(_theApp));
             _theApp.Initialize(new ApplicationInfo(name), null);
             _theApp.Start(new ScpiTree());
-            _scpi = new ScpiSession(_theApp, _messages);
+            _scpi = new ScpiSession(_theApp, messages);
             CreateView();
             _theAppView.Dock = DockStyle.Fill;
             _viewArea.Controls.Add(_theAppView);
