@@ -433,6 +433,7 @@ namespace Agilent.SA.DigitalVideo
             m_dataSource.DefaultValue = DataSourceSoapp.FEED_RF;
             m_dataSource.Value = m_dataSource.DefaultValue;
             m_dataSource.SaveRecallType = SaveRecallType.Setting;
+            this.DataDictionary.Add("DataSource", m_dataSource);
             this._scpiExtender.SetScpiCommand(m_dataSource, "[:SENSe]:FEED:DATA");
             this._scpiExtender.SetScpiQuery(m_dataSource, "[:SENSe]:FEED:DATA");
             this._scpiExtender.SetScpiAlias(m_dataSource, "[:SENSe]:FEED:SOURce", true, true);

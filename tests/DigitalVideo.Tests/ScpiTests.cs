@@ -150,11 +150,14 @@ namespace DigitalVideo.Tests
                 instrument.Scpi(":RAD:STAN DVBH");
                 instrument.Scpi(":RAD:STAN:BAND E5000000");
                 instrument.Scpi(":RAD:STAN:T2:ATUN ON");
+                instrument.Scpi(":CONF:CCDF");
+                instrument.Scpi(":FEED:DATA FEED_CAPTURE");
                 instrument.PlatformDatabase["PreampMaxFreq"] = 0.0;
                 instrument.Scpi("*RST");
                 Assert.Equal("DVBT", instrument.Scpi(":RAD:STAN?"));
                 Assert.Equal("E8000000", instrument.Scpi(":RAD:STAN:BAND?"));
                 Assert.Equal("0", instrument.Scpi(":RAD:STAN:T2:ATUN?"));
+                Assert.Equal("FEED_RF", instrument.Scpi(":FEED:DATA?"));
                 Assert.False(preamp.Enabled || preampBand.Enabled);
                 string english = ApplicationResourceHelper.GetEnglishMessage(CommonResources.ELE_ExtBoard_INT_Preamp_available);
                 Assert.Equal(english, preamp.DisabledErrorMessage);
