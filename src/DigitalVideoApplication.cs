@@ -53,9 +53,9 @@ namespace Agilent.SA.DigitalVideo
         private IDataDictionary m_data;
 
         /// <summary>
-        /// CommonStateFactoryForv Dvb with Chan With Freq
+        /// Common state factory of the DVB channel number and frequency parameters
         /// </summary>
-        private DVBCommonStateFactory m_ChanNumScipUI;
+        private DVBCommonStateFactory m_chanNumScpiUI;
 
         public delegate void DoCurrentMeasToCaptureBufferDelegate();
 
@@ -97,7 +97,7 @@ namespace Agilent.SA.DigitalVideo
         public Hashtable IQDataTable { get; set; }
         #endregion
 
-        #region constructort
+        #region constructor
 
         public DigitalVideoApplication()
         {
@@ -273,11 +273,8 @@ namespace Agilent.SA.DigitalVideo
             // The EVM and T2 EVM measurements both take I/Q configurations; which one is usable
             // depends on the radio standard and the DVB-T2 licence.
             this.m_evmMeasurement = new EVMDigitalVideoMeasurement("EVM", this, config);
-            
-            {
-                this.m_evmMeasurement.ConstructRelationWithMac(DVBNamePrefix + appVer);
-                this.AddMeasurement(this.m_evmMeasurement);
-            }
+            this.m_evmMeasurement.ConstructRelationWithMac(DVBNamePrefix + appVer);
+            this.AddMeasurement(this.m_evmMeasurement);
         }
 
         /// <summary>
@@ -394,15 +391,15 @@ namespace Agilent.SA.DigitalVideo
             // A PreampMaxFreq of 0 means the platform reports no internal preamp, so both preamp
             // controls are disabled on preset.
             double frequencyMax = (double)m_platformDBItems["PreampMaxFreq"];
-            bool check = true;
+            bool hasPreamp = true;
             if (frequencyMax == 0)
             {
-                check = false;
+                hasPreamp = false;
             }
 
             var internalPreamp = this.m_data.SafeGet<IBooleanParameter>("Internal Preamp");
             var internalPreampBand = this.m_data.SafeGet<IEnumParameter>("Internal Preamp Band");
-            if (!check)
+            if (!hasPreamp)
             {
                 internalPreamp.Enabled = false;
                 internalPreampBand.Enabled = false;
@@ -476,13 +473,13 @@ namespace Agilent.SA.DigitalVideo
                 _scpiExtender.SetImmediateActionCommand(m_preselectorCenter, ScpiStrings.SensPowRfPcen);
             }
 
-            //create a  factory for the spidermanScipUI. 
+            //create a factory for the spidermanScpiUI.
             using (StateFactoryManager factoryManager = new StateFactoryManager(this.DataDictionary, this.ScpiExtender))
             {
                 factoryManager.Add(new StateFactoryDigitalVideoModeSetup(this.DataDictionary), true);
             }
             
-            this.m_ChanNumScipUI = new DVBCommonStateFactory(this.DataDictionary);
+            this.m_chanNumScpiUI = new DVBCommonStateFactory(this.DataDictionary);
         }
 
         /// <summary>
@@ -700,7 +697,7 @@ namespace Agilent.SA.DigitalVideo
             this.m_tree = theTree;
             MmemCapturedScpiNode.AddScpiMmemCapturedNode(theTree);
             this.ConnectSpidermanExportImport();
-            m_ChanNumScipUI.ConnectSpidermanStandard(theTree);
+            m_chanNumScpiUI.ConnectSpidermanStandard(theTree);
         }
 
         /// <summary>
@@ -769,7 +766,7 @@ namespace Agilent.SA.DigitalVideo
             this.SetMeasurementLicense();
         }
 
-        #region exceution 
+        #region execution
         private void ConfParameterSharing()
         {
             // Every key here is shared with other modes through the given SCPI command, so the
@@ -1035,10 +1032,10 @@ namespace Agilent.SA.DigitalVideo
                 if (this.DataDictionary != null)
                 {
                     ((ISaveRecallable)this.DataDictionary).Presetted -= new EventHandler(this.DataDictionary_Presetted);
-                    var tmpparam = this.DataDictionary["Radio Std"] as IEnumParameter;
-                    if (tmpparam != null)
+                    var radioStd = this.DataDictionary["Radio Std"] as IEnumParameter;
+                    if (radioStd != null)
                     {
-                        tmpparam.ValueChanged -= this.OnRadioStd_ValueChanged;
+                        radioStd.ValueChanged -= this.OnRadioStd_ValueChanged;
                     }
                 }
 
